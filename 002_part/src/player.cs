@@ -559,7 +559,7 @@ public class player : MonoBehaviour {
     private void Die()
     {
         GameObject.Instantiate(ExplosionDeath, transform.position, Quaternion.identity);
-        Object.Destroy(gameObject);
+        Destroy(gameObject);
         // Counted after Destroy because the object is only removed at the end of the frame.
         game.CountDeath();
     }
