@@ -16,7 +16,7 @@ public static class level
 		Player(2, 2);
 
 		GameObject text = new GameObject("game text");
-		text.AddComponent<TextMesh>().text = "";
+		text.AddComponent<TextMesh>();
 		text.AddComponent<game>();
 		Engine.Add(text);
 

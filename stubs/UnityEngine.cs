@@ -160,9 +160,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public class Behaviour : Component {}
-
-	public class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Component
 	{
 		internal class Routine { public IEnumerator body; public float resumeAt; }
 		internal bool started;
@@ -376,7 +374,6 @@ namespace UnityEngine {
 
 		public static Color Lerp(Color a, Color b, float t)
 		{
-			t = Mathf.Clamp(t, 0, 1);
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
