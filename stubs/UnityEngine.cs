@@ -25,14 +25,14 @@ namespace UnityEngine {
 
 		public static void Frame()
 		{
-			List<MonoBehaviour> all = live.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+			List<MonoBehaviour> all = live.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 			foreach (MonoBehaviour b in all)
 				if (!b.started && b.gameObject.live)
 				{
 					b.started = true;
 					b.gameObject.Call(b, "Start", null);
 				}
-			foreach (MonoBehaviour b in live.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
+			foreach (MonoBehaviour b in live.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
 				if (b.started && b.gameObject.live)
 					b.gameObject.Call(b, "Update", null);
 			foreach (MonoBehaviour b in all)
