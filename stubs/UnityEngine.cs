@@ -32,7 +32,7 @@ namespace UnityEngine {
 					b.started = true;
 					b.gameObject.Call(b, "Start", null);
 				}
-			foreach (MonoBehaviour b in live.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
+			foreach (MonoBehaviour b in all)
 				if (b.started && b.gameObject.live)
 					b.gameObject.Call(b, "Update", null);
 			foreach (MonoBehaviour b in all)
