@@ -190,6 +190,7 @@ public partial class jobs
 	{
 		Drinks(p1, "red blue yellow");
 		Spray(100);
+		p2.gameObject.SendMessage("OnTriggerStay", round.Zone(p1));
 		Assert.False(p2.gameObject.live);
 		Assert.Single(Engine.live, g => g.name == "death explosion");
 		round.Run(1);

@@ -295,7 +295,7 @@ public class player : MonoBehaviour {
 			player enemy =
 				other.transform.parent.parent.GetComponent<player>();
 
-			if (enemy != this && enemy.isVomiting())
+			if (health > 0 && enemy != this && enemy.isVomiting())
 			{
 				TakeDamage(enemy);
 			}
