@@ -48,6 +48,8 @@ public partial class jobs
 	[InlineData("red", "", "P2:97%")]
 	[InlineData("red blue yellow", "red", "P2:93%")]
 	[InlineData("red", "red", "P2:100%")]
+	[InlineData("red yellow", "red", "P2:99%")]
+	[InlineData("yellow", "red", "P2:98%")]
 	[InlineData("red blue yellow", "red blue yellow", "P2:93%")]
 	public void DamageFollowsTheColourTable(string attacker, string victim, string nameTag)
 	{

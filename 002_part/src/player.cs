@@ -461,14 +461,15 @@ public class player : MonoBehaviour {
 			int playerType = (int)state;
 
 			Damage damage = Damage.equal;
-			//Standard damage
+			//Standard damage; the six colours form a wheel, so red and orange are next
+			int apart = Math.Min(Math.Abs(oppType - playerType), 6 - Math.Abs(oppType - playerType));
 			if (oppType < 7 && playerType < 7)
 			{
-				if (oppType == playerType - 1 || oppType == playerType + 1)
+				if (apart == 1)
 				{
 					damage = Damage.next;
 				}
-				else if (oppType == playerType - 2 || oppType == playerType + 2)
+				else if (apart == 2)
 				{
 					damage = Damage.distant;
 				}
