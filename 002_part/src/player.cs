@@ -461,10 +461,11 @@ public class player : MonoBehaviour {
 			int playerType = (int)state;
 
 			Damage damage = Damage.equal;
-			//Standard damage; the six colours form a wheel, so red and orange are next
-			int apart = Math.Min(Math.Abs(oppType - playerType), 6 - Math.Abs(oppType - playerType));
+			//Standard damage
 			if (oppType < 7 && playerType < 7)
 			{
+				// The six colours form a wheel, so red and orange are next.
+				int apart = Math.Min(Math.Abs(oppType - playerType), 6 - Math.Abs(oppType - playerType));
 				if (apart == 1)
 				{
 					damage = Damage.next;
