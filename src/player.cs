@@ -570,25 +570,24 @@ public class player : MonoBehaviour {
 	{
 		// Hue is in degrees; each 60-degree sector picks how the channel values are ordered, e.g.
 		// 90 gives sector 1 with a fraction of 0.5.
-		int m_hi = Convert.ToInt32(Math.Floor(hue / 60)) % 6;
+		int sector = Convert.ToInt32(Math.Floor(hue / 60)) % 6;
 		float fractional = hue / 60f - Mathf.Floor(hue / 60f);
 		
-		float m_p = value;
-		float m_q = value * (1f - saturation);
-		float m_t = value * (1f - (1f - fractional) * saturation);
-		float m_s = value * (1f - fractional * saturation);
+		float min = value * (1f - saturation);
+		float rising = value * (1f - (1f - fractional) * saturation);
+		float falling = value * (1f - fractional * saturation);
 		
-		if (m_hi == 0)
-			return new Color(m_p, m_t, m_q, 1);
-		else if (m_hi == 1)
-			return new Color(m_s, m_p, m_q ,1);
-		else if (m_hi == 2)
-			return new Color(m_q, m_p, m_t ,1);
-		else if (m_hi == 3)
-			return new Color(m_q, m_s, m_p ,1);
-		else if (m_hi == 4)
-			return new Color(m_t, m_q, m_p ,1);
+		if (sector == 0)
+			return new Color(value, rising, min, 1);
+		else if (sector == 1)
+			return new Color(falling, value, min ,1);
+		else if (sector == 2)
+			return new Color(min, value, rising ,1);
+		else if (sector == 3)
+			return new Color(min, falling, value ,1);
+		else if (sector == 4)
+			return new Color(rising, min, value ,1);
 		else
-			return new Color(m_p, m_q, m_s ,1);
+			return new Color(value, min, falling ,1);
 	}
 }
