@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Collections;
 using UnityEngine;
 using Boo.Lang.Runtime;
@@ -95,7 +94,7 @@ public class animatePlayer : MonoBehaviour
 				animate = false;
 				continue;
 			}
-			yield return (object)new WaitForSeconds(0.1f);
+			yield return new WaitForSeconds(0.1f);
 		}
 	}
 

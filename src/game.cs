@@ -36,7 +36,7 @@ public class game : MonoBehaviour {
     }
 
         
-    // non-static seciton
+    // non-static section
 
     private static game instance;
 
