@@ -462,7 +462,7 @@ public class player : MonoBehaviour {
 
 			Damage damage = Damage.equal;
 			//Standard damage
-			if (oppType < 7 && playerType < 7)
+			if (oppState < State.rainbow && state < State.rainbow)
 			{
 				// The six colours form a wheel, so red and orange are next.
 				int apart = Math.Min(Math.Abs(oppType - playerType), 6 - Math.Abs(oppType - playerType));
@@ -474,7 +474,7 @@ public class player : MonoBehaviour {
 				{
 					damage = Damage.distant;
 				}
-				else if (oppType == 1 || oppType == 3 || oppType == 5)
+				else if (oppState == State.red || oppState == State.blue || oppState == State.yellow)
 				{
 					damage = Damage.complementPrime;
 				}
@@ -483,7 +483,7 @@ public class player : MonoBehaviour {
 					damage = Damage.complement;
 				}
 			}
-			else if (oppType != 7 && playerType == 8)
+			else if (oppState != State.rainbow && state == State.gray)
 			{
 				damage = Damage.gray;
 			}
